@@ -294,7 +294,7 @@ namespace Calculator202x
 				double asc = DegreesToRadians(AscDeg);
 				double lat = DegreesToRadians(Lati);
 				double obl = DegreesToRadians(ObliquityEclip);
-				double ra = Math.Atan(Math.Cos(obl) * Math.Tan(asc));
+				double ra = Math.Atan2(Math.Cos(obl) * Math.Sin(asc), Math.Cos(asc));
 				double dec = Math.Asin(Math.Sin(obl) * Math.Sin(asc));
 				return Functions.Expunger360(RadiansToDegrees(ra - Math.Asin(Math.Tan(dec) * Math.Tan(lat))) - 90);
 			}
@@ -395,10 +395,10 @@ namespace Calculator202x
 						ayanamshVal = (fracYear - 663) * 60.66 / 3600;
 						SubtractAyan(ayanamshVal);
 						break;
-					// The custom value is subtracted, but slot 13 is still set to the Lahiri value
-					// read at the top. Sayan, MODNCL, JNBhasin and Vakya subtract nothing.
+					// Sayan, MODNCL, JNBhasin and Vakya subtract nothing.
 					case AyanamshName.Custom:
-						SubtractAyan(this.CustomAyanamshVal);
+						ayanamshVal = this.CustomAyanamshVal;
+						SubtractAyan(ayanamshVal);
 						break;
 				}
 				this.SetPlanetPos(PlanetEnu.Ayanamsh, ayanamshVal);
@@ -524,15 +524,15 @@ namespace Calculator202x
 					}
 				}
 				//~~~~~~~~~~~~ For houses ~~~~~~~~~~~~~
-				long longitude = (long)(BirthDetails.LongDeg + BirthDetails.LongMT / 60.0);
-				long latitude = (long)(BirthDetails.LatDeg + BirthDetails.LatMT / 60.0);
+				double longitude = BirthDetails.LongDeg + BirthDetails.LongMT / 60.0;
+				double latitude = BirthDetails.LatDeg + BirthDetails.LatMT / 60.0;
 				if (BirthDetails.LongEW == LongitudeEastWest.West)
 					longitude = -longitude;
 				if (BirthDetails.LatNS == LatitudeNorthSouth.South)
 					latitude = -latitude;
-				// These cusps are tropical and computed at jd2, the UT day less delta T. The KP
-				// cusps below remove the KP ayanamsa from them.
-				pr.swe_houses(jd2, latitude, longitude, 'P', m_PlaciHouse, m_PlaciMC);
+				// These cusps are tropical and computed at jd1, the UT day. The KP cusps below
+				// remove the KP ayanamsa from them.
+				pr.swe_houses(jd1, latitude, longitude, 'P', m_PlaciHouse, m_PlaciMC);
 				//~~~~~~ Calculate KP Placidus houses
 				for (long houseI = 1; houseI <= 12; houseI++)
 				{
@@ -925,7 +925,7 @@ namespace Calculator202x
 					}
 					longi = longi.Substring(0, longi.Length - 1);
 					this.LongDeg = Math.Abs((int)double.Parse(longi));
-					this.LongMT = Math.Abs((int)(HoroFunctions.Functions.Fract(double.Parse(longi)) * 100));
+					this.LongMT = Math.Abs((int)((decimal)HoroFunctions.Functions.Fract(double.Parse(longi)) * 100));
 				}
 				public void SetLatitude(string lati)
 				{
@@ -939,7 +939,7 @@ namespace Calculator202x
 					}
 					lati = lati.Substring(0, lati.Length - 1);
 					this.LatDeg = Math.Abs((int)double.Parse(lati));
-					this.LatMT = Math.Abs((int)(HoroFunctions.Functions.Fract(double.Parse(lati)) * 100));
+					this.LatMT = Math.Abs((int)((decimal)HoroFunctions.Functions.Fract(double.Parse(lati)) * 100));
 				}
 				/// <summary>
 				/// Zero counts as South here, and as West in SetLongitude. The fraction is read as
@@ -957,7 +957,7 @@ namespace Calculator202x
 					}
 
 					this.LatDeg = Math.Abs((int)lati);
-					this.LatMT = (int)(HoroFunctions.Functions.Fract((double)Math.Abs((double)lati)) * 100);
+					this.LatMT = (int)((decimal)HoroFunctions.Functions.Fract((double)Math.Abs((double)lati)) * 100);
 				}
 				public void SetLongitude(decimal longi)
 				{
@@ -971,7 +971,7 @@ namespace Calculator202x
 					}
 
 					this.LongDeg = Math.Abs((int)longi);
-					this.LongMT = (int)(HoroFunctions.Functions.Fract((double)Math.Abs((double)longi)) * 100);
+					this.LongMT = (int)((decimal)HoroFunctions.Functions.Fract((double)Math.Abs((double)longi)) * 100);
 				}
 				public string Latitude
 				{
@@ -986,9 +986,9 @@ namespace Calculator202x
 						{
 							LatNSVal = "S";
 						}
-						// Minutes are written without padding, in the same degrees.minutes form
+						// Minutes are written with two digits, in the same degrees.minutes form
 						// the string setters read.
-						return this.LatDeg + "." + this.LatMT + LatNSVal;
+						return this.LatDeg + "." + this.LatMT.ToString("00") + LatNSVal;
 					}
 				}
 				public string Longitude
@@ -1004,7 +1004,7 @@ namespace Calculator202x
 						{
 							LongEWVal = "W";
 						}
-						return this.LongDeg + "." + this.LongMT + LongEWVal;
+						return this.LongDeg + "." + this.LongMT.ToString("00") + LongEWVal;
 					}
 				}
 			}

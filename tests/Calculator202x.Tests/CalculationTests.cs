@@ -39,6 +39,18 @@ namespace Calculator202x.Tests
 		}
 
 		[Fact]
+		public void LatitudeAndLongitudeStringsReadBackToTheSameMinutes()
+		{
+			var birth = Birth();
+			birth.LatMT = 5;
+			birth.LongMT = 29;
+			Assert.Equal(("28.05N", "77.29E"), (birth.Latitude, birth.Longitude));
+			birth.SetLatitude(birth.Latitude);
+			birth.SetLongitude(birth.Longitude);
+			Assert.Equal((28, 5, 77, 29), (birth.LatDeg, birth.LatMT, birth.LongDeg, birth.LongMT));
+		}
+
+		[Fact]
 		public void ChartHoldsSiderealBodiesAyanamsaNodesAndHourLaterSlots()
 		{
 			var chart = Chart(AyanamshName.NCLahiri);
@@ -72,6 +84,11 @@ namespace Calculator202x.Tests
 			custom.CustomAyanamshVal = 23;
 			custom.Calculate();
 			Assert.Equal(280.37 - 23, custom.GetPlanetPos(PlanetEnu.Sun), 0.01);
+			// The value removed is the one recorded, and the ascendant loses it too.
+			Assert.Equal(23, custom.GetPlanetPos(PlanetEnu.Ayanamsh));
+			var lahiri = Chart(AyanamshName.NCLahiri);
+			double tropicalAsc = lahiri.GetPlanetPos(PlanetEnu.Ascendant) + lahiri.GetPlanetPos(PlanetEnu.Ayanamsh);
+			Assert.Equal(tropicalAsc - 23, custom.GetPlanetPos(PlanetEnu.Ascendant), 0.001);
 		}
 
 		[Fact]
@@ -95,6 +112,16 @@ namespace Calculator202x.Tests
 		}
 
 		[Fact]
+		public void KPCuspsArePlacidusCuspsLessTheKPAyanamsa()
+		{
+			var chart = Chart(AyanamshName.NCLahiri);
+			double kpAyanamsa = Chart(AyanamshName.KP).GetPlanetPos(PlanetEnu.Ayanamsh);
+			var cusps = Calculation.CalcHousesRAMC(chart.SidTime * 15, 28 + 38 / 60.0, chart.Obliq);
+			Assert.Equal(chart.GetKPHouse(0), chart.GetKPHouse(1), 0.01);
+			Assert.Equal(Functions.Expunger360(cusps[10] - kpAyanamsa), chart.GetKPHouse(10), 0.02);
+		}
+
+		[Fact]
 		public void SunRisesAndSetsInLocalTime()
 		{
 			var day = new DateTime(2000, 1, 1);
@@ -110,6 +137,8 @@ namespace Calculator202x.Tests
 
 		[Theory]
 		[InlineData(30)]
+		[InlineData(100)]
+		[InlineData(200)]
 		[InlineData(300)]
 		public void RamcFromAscendantGivesTheAscendantBack(double asc)
 		{
