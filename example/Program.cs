@@ -26,6 +26,7 @@ namespace Example
 			{
 				Console.WriteLine("{0,-10} {1,9:F4} {2,9:F4} {3,9:F4}", i + 1, chart.GetBhavaMidDeg(i), chart.GetBhavaBeginDeg(i), chart.GetKPHouse(i + 1));
 			}
+			Console.WriteLine("Tithi {0}, nakshatra {1}, yoga {2}, charan {3}, rasi {4}", chart.Tithi, chart.Nakshatra, chart.Yoga, chart.Charan, chart.Rasi);
 			double lat = birth.LatDeg + birth.LatMT / 60.0;
 			double lon = birth.LongDeg + birth.LongMT / 60.0;
 			Console.WriteLine("Sunrise " + Calculation.GetPlanetRiseTime(birth.GetBirthDate().Date, lat, lon, birth.GMTDiff, PlanetEnu.Sun));

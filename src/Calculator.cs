@@ -231,6 +231,41 @@ namespace Calculator202x
 					m_CustomAyanVal = value;
 				}
 			}
+			public double Tithi
+			{
+				get
+				{
+					return TithiVal;
+				}
+			}
+			public double Nakshatra
+			{
+				get
+				{
+					return NakshVal;
+				}
+			}
+			public double Yoga
+			{
+				get
+				{
+					return YogaVal;
+				}
+			}
+			public double Charan
+			{
+				get
+				{
+					return CharanVal;
+				}
+			}
+			public double Rasi
+			{
+				get
+				{
+					return RasiVal;
+				}
+			}
 			/// <summary>
 			/// Index 0 is redirected to the first bhava midpoint, so the ascendant and BhavMid[0]
 			/// are one value.

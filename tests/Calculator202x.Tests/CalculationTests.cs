@@ -92,6 +92,14 @@ namespace Calculator202x.Tests
 		}
 
 		[Fact]
+		public void TithiNakshatraYogaCharanAndRasiComeFromTheMoonAndSun()
+		{
+			// The Moon at 199.46° is behind the Sun at 256.51°, and their sum passes 27 yogas.
+			var chart = Chart(AyanamshName.NCLahiri);
+			Assert.Equal((26, 14, 8, 4, 6), (chart.Tithi, chart.Nakshatra, chart.Yoga, chart.Charan, chart.Rasi));
+		}
+
+		[Fact]
 		public void BhavasFollowTheSiderealTimeAndObliquity()
 		{
 			var chart = Chart(AyanamshName.NCLahiri);
