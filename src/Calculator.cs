@@ -430,7 +430,11 @@ namespace Calculator202x
 						ayanamshVal = (fracYear - 663) * 60.66 / 3600;
 						SubtractAyan(ayanamshVal);
 						break;
-					// Sayan, MODNCL, JNBhasin and Vakya subtract nothing.
+					// Sayan is tropical, so its ayanamsa is 0. MODNCL, JNBhasin and Vakya subtract
+					// nothing.
+					case AyanamshName.Sayan:
+						ayanamshVal = 0;
+						break;
 					case AyanamshName.Custom:
 						ayanamshVal = this.CustomAyanamshVal;
 						SubtractAyan(ayanamshVal);

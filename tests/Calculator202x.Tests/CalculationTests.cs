@@ -73,7 +73,8 @@ namespace Calculator202x.Tests
 		[Fact]
 		public void AyanamsaChoicesAreRemovedFromTheBodies()
 		{
-			// KP comes from the ephemeris, Fagan-Bradley from its formula, Custom from the value set.
+			// KP comes from the ephemeris, Fagan-Bradley from its formula, Custom from the value set;
+			// Sayan removes none.
 			var kp = Chart(AyanamshName.KP);
 			Assert.Equal(23.76, kp.GetPlanetPos(PlanetEnu.Ayanamsh), 0.01);
 			Assert.Equal(280.37, kp.GetPlanetPos(PlanetEnu.Sun) + kp.GetPlanetPos(PlanetEnu.Ayanamsh), 0.01);
@@ -89,6 +90,9 @@ namespace Calculator202x.Tests
 			var lahiri = Chart(AyanamshName.NCLahiri);
 			double tropicalAsc = lahiri.GetPlanetPos(PlanetEnu.Ascendant) + lahiri.GetPlanetPos(PlanetEnu.Ayanamsh);
 			Assert.Equal(tropicalAsc - 23, custom.GetPlanetPos(PlanetEnu.Ascendant), 0.001);
+			var sayan = Chart(AyanamshName.Sayan);
+			Assert.Equal(280.37, sayan.GetPlanetPos(PlanetEnu.Sun), 0.01);
+			Assert.Equal(tropicalAsc, sayan.GetPlanetPos(PlanetEnu.Ascendant), 0.001);
 		}
 
 		[Fact]
