@@ -33,14 +33,10 @@ namespace Calculator202x
 			private double[] BhavMid = new double[13];
 			private double[] BhavBegin = new double[13];
 			private double[] Planet = new double[27];
-			private double PS;
-			private double PT;
 			private double AyanamshaVal;
-			private double S1;
 			private double J;
 			private double H6;
 			private double B6;
-			private double Ret;
 			private RahuMeanTrue m_RahuKetuMode;
 			private double[] m_PlaciHouse = new double[14];
 			private double[] m_KPHouse = new double[14];
@@ -272,13 +268,13 @@ namespace Calculator202x
 			/// </summary>
 			public double GetPlanetPos(PlanetEnu planetIndex)
 			{
-				if ((int)planetIndex == 0)
+				if (planetIndex == PlanetEnu.Ascendant)
 					return this.BhavMid[0];
 				return Planet[(int)planetIndex];
 			}
 			public void SetPlanetPos(PlanetEnu planetIndex, double value)
 			{
-				if ((int)planetIndex == 0)
+				if (planetIndex == PlanetEnu.Ascendant)
 				{
 					this.BhavMid[0] = value;
 					return;
@@ -348,18 +344,14 @@ namespace Calculator202x
 			/// </summary>
 			public void Calculate()
 			{
-				PS = 0;
-				PT = 0;
 				// J is a day count from LysJulianDay, and H6 is the time from noon as a fraction
 				// of a day. B6 is then centuries of 36525 days measured from day count 694025.
-				S1 = 99.99826d;
 				DateTime d = new DateTime(this.BirthDetails.Year, this.BirthDetails.Month, this.BirthDetails.Day, this.BirthDetails.Hours, this.BirthDetails.Minutes, this.BirthDetails.Seconds);
 				d = d.AddHours(-1 * this.BirthDetails.GMTDiff);
 				J = LysJulianDay(d.Day, d.Month, d.Year);
 				var hours = d.Hour + d.Minute / 60.0 + d.Second / 3600.0;
 				H6 = (hours - 12d) / 24d;
 				B6 = (J - 694025d + H6) / 36525d;
-				Ret = 0d;
 				// This seeds slot 13 with the Lahiri value. SubtractAyanamsh uses it directly for
 				// NCLahiri and keeps it for any type it does not handle.
 				GetLahiriAyan();
@@ -383,8 +375,8 @@ namespace Calculator202x
 						// there. The value is written back at the end of the method.
 						for (int i = 1; i <= 26; i++)
 						{
-							this.SetPlanetPos(i, this.GetPlanetPos((PlanetEnu)i) - ayanamshVal);
-							this.SetPlanetPos(i, HoroFunctions.Functions.Expunger360(this.GetPlanetPos((PlanetEnu)i)));
+							this.SetPlanetPos(i, this.GetPlanetPos(i) - ayanamshVal);
+							this.SetPlanetPos(i, HoroFunctions.Functions.Expunger360(this.GetPlanetPos(i)));
 						}
 						break;
 					case AyanamshName.BVRaman:
@@ -465,7 +457,7 @@ namespace Calculator202x
 			{
 				// This is a quadratic in B6 (centuries). The result goes into slot 13
 				// (PlanetEnu.Ayanamsh).
-				this.SetPlanetPos(13, 22.460148 + 1.396042 * B6 + 0.000308 * B6 * B6);
+				this.SetPlanetPos(PlanetEnu.Ayanamsh, 22.460148 + 1.396042 * B6 + 0.000308 * B6 * B6);
 			}
 			/// <summary>
 			/// January and February count as months 13 and 14 of the previous year, followed by the
@@ -496,7 +488,7 @@ namespace Calculator202x
 				DateTime d = new DateTime(this.BirthDetails.Year, this.BirthDetails.Month, this.BirthDetails.Day, this.BirthDetails.Hours, this.BirthDetails.Minutes, this.BirthDetails.Seconds);
 				d = d.AddHours(-1 * this.BirthDetails.GMTDiff);
 
-				hours = Convert.ToDouble(d.Hour + d.Minute / 60.0 + d.Second / 3600.0);
+				hours = d.Hour + d.Minute / 60.0 + d.Second / 3600.0;
 				double jd1 = 0, jd2;
 				double julday_UT =pr.swe_julday(d.Year, d.Month, d.Day, hours, SE.SE_GREG_CAL);
 				pr.swe_date_conversion(d.Year, d.Month, d.Day, hours, cal, ref julday_UT);
@@ -597,7 +589,7 @@ namespace Calculator202x
 				// The one-hour step is applied after the conversion to UT, so a date change is
 				// handled by DateTime.
 				d = d.AddHours(1);
-				hours = Convert.ToDouble(d.Hour + d.Minute / 60.0 + d.Second / 3600.0);
+				hours = d.Hour + d.Minute / 60.0 + d.Second / 3600.0;
 				double jd1 = 0, jd2;
 				double julday_UT = pr.swe_julday(d.Year, d.Month, d.Day, hours, SE.SE_GREG_CAL);
 				pr.swe_date_conversion(d.Year, d.Month, d.Day, hours, cal, ref julday_UT);
@@ -996,7 +988,7 @@ namespace Calculator202x
 					}
 
 					this.LatDeg = Math.Abs((int)lati);
-					this.LatMT = (int)((decimal)HoroFunctions.Functions.Fract((double)Math.Abs((double)lati)) * 100);
+					this.LatMT = (int)((decimal)HoroFunctions.Functions.Fract(Math.Abs((double)lati)) * 100);
 				}
 				public void SetLongitude(decimal longi)
 				{
@@ -1010,7 +1002,7 @@ namespace Calculator202x
 					}
 
 					this.LongDeg = Math.Abs((int)longi);
-					this.LongMT = (int)((decimal)HoroFunctions.Functions.Fract((double)Math.Abs((double)longi)) * 100);
+					this.LongMT = (int)((decimal)HoroFunctions.Functions.Fract(Math.Abs((double)longi)) * 100);
 				}
 				public string Latitude
 				{
