@@ -76,7 +76,6 @@ namespace Calculator202x
 				string star = "";
 				double dt, jd_ut;
 				int epheflag = 2;
-				double lon = longi;
 
 				//~~~~~ Set Planet code according to PLRocks API basis
 				int planetCode = ConvertPlanetEnuToSECode(pl);
@@ -84,10 +83,10 @@ namespace Calculator202x
 				// This is the gap between the zone meridian (15° per hour) and the local
 				// longitude, at 4 minutes per degree, as a fraction of a day. For example, zone
 				// 5.5 and longitude 77 give (82.5 - 77) * 4 = 22 minutes, or 22/1440 day.
-				dt = (Math.Abs(GMTDiffDec) * 15 - Math.Abs(lon)) * 4 / 1440.0;
+				dt = (Math.Abs(GMTDiffDec) * 15 - Math.Abs(longi)) * 4 / 1440.0;
 				// For east longitudes the sign of the correction is flipped before it is removed
 				// from the ephemeris result.
-				if (lon > 0)
+				if (longi > 0)
 				{
 					dt = -(dt);
 				}
@@ -116,13 +115,12 @@ namespace Calculator202x
 				string star = "";
 				double dt, jd_ut;
 				int epheflag = 2;
-				double lon = longi;
 
 				//~~~~~ Set Planet code according to PLRocks API basis
 				int planetCode = ConvertPlanetEnuToSECode(pl);
 				jd_ut = pr.swe_julday(searchAfter.Year, searchAfter.Month, searchAfter.Day, searchAfter.Hour + searchAfter.Minute / 60.0 + searchAfter.Second / 3600.0, SE.SE_GREG_CAL);
-				dt = (Math.Abs(GMTDiffDec) * 15 - Math.Abs(lon)) * 4 / 1440.0;
-				if (lon > 0)
+				dt = (Math.Abs(GMTDiffDec) * 15 - Math.Abs(longi)) * 4 / 1440.0;
+				if (longi > 0)
 				{
 					dt = -(dt);
 				}
@@ -305,7 +303,6 @@ namespace Calculator202x
 				var pr = new PLRocks();
 				var houses = new double[14];
 				var ascmc = new double[14];
-				var sh = new SweHouse(pr);
 				// 'P' selects Placidus cusps.
 				pr.swe_houses_armc(RAMC, Lat, obliq, 'P', houses, ascmc);
 				var list = new List<double>();
@@ -489,13 +486,9 @@ namespace Calculator202x
 				d = d.AddHours(-1 * this.BirthDetails.GMTDiff);
 
 				hours = d.Hour + d.Minute / 60.0 + d.Second / 3600.0;
-				double jd1 = 0, jd2;
-				double julday_UT =pr.swe_julday(d.Year, d.Month, d.Day, hours, SE.SE_GREG_CAL);
-				pr.swe_date_conversion(d.Year, d.Month, d.Day, hours, cal, ref julday_UT);
-				jd1 = julday_UT;
-				jd2 = jd1 - pr.swe_deltat(jd1);
+				double jd1 = pr.swe_julday(d.Year, d.Month, d.Day, hours, SE.SE_GREG_CAL);
+				pr.swe_date_conversion(d.Year, d.Month, d.Day, hours, cal, ref jd1);
 
-				var planetArray = new double[11];
 				// Body numbers 0-9 are the Sun through Pluto. 10 is the mean node and 11 the true
 				// node, and only the one matching RahuKetuMode is stored. Bodies 2-6 share their
 				// numbers with PlanetEnu Mercury-Saturn, so i is used as the slot directly.
@@ -504,7 +497,6 @@ namespace Calculator202x
 					var serr = "";
 
 					pr.swe_calc(jd1, i, 0, lysDescription, ref serr);
-					pr.swe_get_planet_name(i);
 					switch (i)
 					{
 						case 0:
@@ -579,28 +571,21 @@ namespace Calculator202x
 				double hours;
 				var lysDescription = new double[7];
 				string serr = "";
-				serr = "";
 				char cal = 'g';
 				var pr = new PLRocks();
 				DateTime d = new DateTime(this.BirthDetails.Year, this.BirthDetails.Month, this.BirthDetails.Day, this.BirthDetails.Hours, this.BirthDetails.Minutes, this.BirthDetails.Seconds);
 				d = d.AddHours(-1 * this.BirthDetails.GMTDiff);
 
-				cal = 'g';
 				// The one-hour step is applied after the conversion to UT, so a date change is
 				// handled by DateTime.
 				d = d.AddHours(1);
 				hours = d.Hour + d.Minute / 60.0 + d.Second / 3600.0;
-				double jd1 = 0, jd2;
-				double julday_UT = pr.swe_julday(d.Year, d.Month, d.Day, hours, SE.SE_GREG_CAL);
-				pr.swe_date_conversion(d.Year, d.Month, d.Day, hours, cal, ref julday_UT);
-				jd1 = julday_UT;
-				jd2 = jd1 - pr.swe_deltat(jd1);
+				double jd1 = pr.swe_julday(d.Year, d.Month, d.Day, hours, SE.SE_GREG_CAL);
+				pr.swe_date_conversion(d.Year, d.Month, d.Day, hours, cal, ref jd1);
 
-				var arr = new double[11];
 				for (int i = 0; i <= 11; i++)
 				{
 					pr.swe_calc(jd1, i, 0, lysDescription, ref serr);
-					pr.swe_get_planet_name(i);
 					switch (i)
 					{
 						case 0:
@@ -656,17 +641,12 @@ namespace Calculator202x
 			/// </summary>
 			private double CalcAyanVal(AyanamshName AyanN)
 			{
-				var lysDescription = new double[7];
-				var arr = new double[11];
-
 				char cal = 'g';
 				var pr = new PLRocks();
 
 				double hours = BirthDetails.Hours + BirthDetails.Minutes / 60.0;
-				double julday_UT = pr.swe_julday(BirthDetails.Year, BirthDetails.Month, BirthDetails.Day, hours, SE.SE_GREG_CAL);
-				pr.swe_date_conversion(BirthDetails.Year, BirthDetails.Month, BirthDetails.Day, hours, cal, ref julday_UT);
-				double jd1 = julday_UT;
-				double jd2 = jd1 - pr.swe_deltat(jd1);
+				double jd1 = pr.swe_julday(BirthDetails.Year, BirthDetails.Month, BirthDetails.Day, hours, SE.SE_GREG_CAL);
+				pr.swe_date_conversion(BirthDetails.Year, BirthDetails.Month, BirthDetails.Day, hours, cal, ref jd1);
 				switch (AyanN)
 				{
 					case AyanamshName.BVRaman:
@@ -701,19 +681,17 @@ namespace Calculator202x
 				{
 					SidTime += 24;
 				}
-				double X3, LysC0;
-				double U = SidTime;
-				X3 = SidTime;
+				double LysC0;
 				// K2 is the point for sidereal time minus 6 h at latitude 0. K1 is the ascendant
 				// at the birth latitude, with south latitudes passed as negative.
-				K2 = CalcBhavSpecial(U - 6, 0);
+				K2 = CalcBhavSpecial(SidTime - 6, 0);
 				if (BirthDetails.LatNS == LatitudeNorthSouth.South)
 				{
-					K1 = CalcBhavSpecial(X3, -(BirthDetails.LatDeg + BirthDetails.LatMT / 60.0));
+					K1 = CalcBhavSpecial(SidTime, -(BirthDetails.LatDeg + BirthDetails.LatMT / 60.0));
 				}
 				else
 				{
-					K1 = CalcBhavSpecial(X3, BirthDetails.LatDeg + BirthDetails.LatMT / 60.0);
+					K1 = CalcBhavSpecial(SidTime, BirthDetails.LatDeg + BirthDetails.LatMT / 60.0);
 				}
 				// K3 is one third of the arc from K1 to K2 + 180, and LysC0 is the step for the
 				// other quadrant. Because 3*K3 + 3*LysC0 = 180, each quadrant pair spans half the
@@ -789,7 +767,6 @@ namespace Calculator202x
 			/// </summary>
 			private double CalcBhavSpecial(double LysA0, double LysC0)
 			{
-				double X0 = AyanamshaVal;
 				double phy = Obliq * Z2;
 				double ascDeg = LysA0 * 15 + 90;
 				if (ascDeg >= 360)
@@ -816,7 +793,7 @@ namespace Calculator202x
 				{
 					factor += 180;
 				}
-				factor -= X0;
+				factor -= AyanamshaVal;
 				if (factor < 0)
 				{
 					factor += 360;

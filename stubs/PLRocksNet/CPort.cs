@@ -1,5 +1,5 @@
 // Stand-in for the PLRocksNet.CPort classes of the Swiss Ephemeris port, which no registry
-// serves. SweDate hands on to Debian's libswe; SweHouse is only constructed by the callers.
+// serves. SweDate hands on to Debian's libswe.
 using System.Runtime.InteropServices;
 namespace PLRocksNet.CPort
 {
@@ -14,12 +14,6 @@ namespace PLRocksNet.CPort
 		public void swe_revjul(double jd, int gregflag, ref int jyear, ref int jmon, ref int jday, ref double jut)
 		{
 			Revjul(jd, gregflag, ref jyear, ref jmon, ref jday, ref jut);
-		}
-	}
-	public class SweHouse
-	{
-		public SweHouse(PLRocks pr)
-		{
 		}
 	}
 }

@@ -26,12 +26,8 @@ namespace PLRocksNet
 		private static extern double Julday(int year, int month, int day, double hour, int gregflag);
 		[DllImport(Lib, EntryPoint = "swe_date_conversion")]
 		private static extern int DateConversion(int y, int m, int d, double utime, byte c, ref double tjd);
-		[DllImport(Lib, EntryPoint = "swe_deltat")]
-		private static extern double Deltat(double tjd);
 		[DllImport(Lib, EntryPoint = "swe_calc")]
 		private static extern int Calc(double tjd, int ipl, int iflag, double[] xx, StringBuilder serr);
-		[DllImport(Lib, EntryPoint = "swe_get_planet_name")]
-		private static extern System.IntPtr GetPlanetName(int ipl, StringBuilder spname);
 		[DllImport(Lib, EntryPoint = "swe_houses")]
 		private static extern int Houses(double tjd_ut, double geolat, double geolon, int hsys, double[] cusps, double[] ascmc);
 		[DllImport(Lib, EntryPoint = "swe_houses_armc")]
@@ -51,22 +47,12 @@ namespace PLRocksNet
 		{
 			return DateConversion(y, m, d, utime, (byte)c, ref tjd);
 		}
-		public double swe_deltat(double tjd)
-		{
-			return Deltat(tjd);
-		}
 		public int swe_calc(double tjd, int ipl, int iflag, double[] xx, ref string serr)
 		{
 			var err = new StringBuilder(MaxCh);
 			int ret = Calc(tjd, ipl, iflag, xx, err);
 			serr = err.ToString();
 			return ret;
-		}
-		public string swe_get_planet_name(int ipl)
-		{
-			var name = new StringBuilder(MaxCh);
-			GetPlanetName(ipl, name);
-			return name.ToString();
 		}
 		public int swe_houses(double tjd_ut, double geolat, double geolon, char hsys, double[] cusps, double[] ascmc)
 		{
