@@ -22,12 +22,12 @@ namespace Calculator202x
 			/// These are a rounded pi and the degrees-to-radians factor. The Bhav maths uses them
 			/// rather than Math.PI.
 			/// </summary>
-			private const double Z1 = 3.14159265359D;
-			private const double Z2 = 0.017453292519944444D;
+			private const double RoundedPi = 3.14159265359D;
+			private const double RadiansPerDegree = 0.017453292519944444D;
 			/// <summary>
-			/// TT keeps the unrounded values: [0] tithi, [1] raw nakshatra, [2] yoga, [3] raw rasi.
+			/// These are the unrounded values: [0] tithi, [1] raw nakshatra, [2] yoga, [3] raw rasi.
 			/// </summary>
-			private double[] TT = new double[5];
+			private double[] Unrounded = new double[5];
 			private double _Obliq;
 			public double SidTime;
 			private double[] BhavMid = new double[13];
@@ -341,11 +341,11 @@ namespace Calculator202x
 			/// </summary>
 			public void Calculate()
 			{
-				// J is a day count from LysJulianDay, and H6 is the time from noon as a fraction
+				// J is a day count from DayNumber, and H6 is the time from noon as a fraction
 				// of a day. B6 is then centuries of 36525 days measured from day count 694025.
 				DateTime d = new DateTime(this.BirthDetails.Year, this.BirthDetails.Month, this.BirthDetails.Day, this.BirthDetails.Hours, this.BirthDetails.Minutes, this.BirthDetails.Seconds);
 				d = d.AddHours(-1 * this.BirthDetails.GMTDiff);
-				J = LysJulianDay(d.Day, d.Month, d.Year);
+				J = DayNumber(d.Day, d.Month, d.Year);
 				var hours = d.Hour + d.Minute / 60.0 + d.Second / 3600.0;
 				H6 = (hours - 12d) / 24d;
 				B6 = (J - 694025d + H6) / 36525d;
@@ -435,18 +435,18 @@ namespace Calculator202x
 			/// This shifts the bhava arrays and slots 1-26 by the same amount, wrapping each into
 			/// 0-360. The ayanamsa slot is among them, so callers must restore it afterwards.
 			/// </summary>
-			private void SubtractAyan(double Anamsha)
+			private void SubtractAyan(double ayanamsh)
 			{
 				for (int i = 0; i <= 12; i++)
 				{
-					BhavMid[i] -= Anamsha;
+					BhavMid[i] -= ayanamsh;
 					BhavMid[i] = Functions.Expunger360(BhavMid[i]);
-					BhavBegin[i] -= Anamsha;
+					BhavBegin[i] -= ayanamsh;
 					BhavBegin[i] = Functions.Expunger360(BhavBegin[i]);
 				}
 				for (int i = 1; i <= 26; i++)
 				{
-					this.SetPlanetPos(i, GetPlanetPos(i) - Anamsha);
+					this.SetPlanetPos(i, GetPlanetPos(i) - ayanamsh);
 					this.SetPlanetPos(i, HoroFunctions.Functions.Expunger360(this.GetPlanetPos(i)));
 				}
 			}
@@ -461,25 +461,25 @@ namespace Calculator202x
 			/// Gregorian century correction. For example, 15 Mar 2000 gives 730000 + 500 + 122 + 2
 			/// - 20 + 5 + 15 = 730624.
 			/// </summary>
-			private double LysJulianDay(int LysD, int lysM, int LysY)
+			private double DayNumber(int day, int month, int year)
 			{
-				double LysM = lysM;
-				double LysA;
-				var LysB = default(double);
-				if (LysM < 3)
+				double marchMonth = month;
+				double century;
+				var monthDays = default(double);
+				if (marchMonth < 3)
 				{
-					LysM += 12D;
-					LysY -= 1;
+					marchMonth += 12D;
+					year -= 1;
 				}
-				LysA = LysY / 100.0D;
-				LysA = (int)LysA;
-				LysB = (int)(30.6D * (LysM + 1.0D));
-				return 365 * LysY + (int)(LysY / 4.0D) + LysB + 2 - LysA + (int)(LysA / 4.0D) + LysD;
+				century = year / 100.0D;
+				century = (int)century;
+				monthDays = (int)(30.6D * (marchMonth + 1.0D));
+				return 365 * year + (int)(year / 4.0D) + monthDays + 2 - century + (int)(century / 4.0D) + day;
 			}
 			private void CalcPlanets()
 			{
 				double hours;
-				var lysDescription = new double[7];
+				var position = new double[7];
 				char cal = 'g';
 				var pr = new PLRocks();
 				DateTime d = new DateTime(this.BirthDetails.Year, this.BirthDetails.Month, this.BirthDetails.Day, this.BirthDetails.Hours, this.BirthDetails.Minutes, this.BirthDetails.Seconds);
@@ -496,52 +496,52 @@ namespace Calculator202x
 				{
 					var serr = "";
 
-					pr.swe_calc(jd1, i, 0, lysDescription, ref serr);
+					pr.swe_calc(jd1, i, 0, position, ref serr);
 					switch (i)
 					{
 						case 0:
-							this.SetPlanetPos(PlanetEnu.Sun, lysDescription[0]);
+							this.SetPlanetPos(PlanetEnu.Sun, position[0]);
 							break;
 						case 1:
-							this.SetPlanetPos(PlanetEnu.Moon, lysDescription[0]);
+							this.SetPlanetPos(PlanetEnu.Moon, position[0]);
 							break;
 						case 2:
-							this.SetPlanetPos(i, lysDescription[0]);
+							this.SetPlanetPos(i, position[0]);
 							break;
 						case 3:
-							this.SetPlanetPos(i, lysDescription[0]);
+							this.SetPlanetPos(i, position[0]);
 							break;
 						case 4:
-							this.SetPlanetPos(i, lysDescription[0]);
+							this.SetPlanetPos(i, position[0]);
 							break;
 						case 5:
-							this.SetPlanetPos(i, lysDescription[0]);
+							this.SetPlanetPos(i, position[0]);
 							break;
 						case 6:
-							this.SetPlanetPos(i, lysDescription[0]);
+							this.SetPlanetPos(i, position[0]);
 							break;
 						case 7:
-							this.SetPlanetPos(PlanetEnu.Uranus, lysDescription[0]);
+							this.SetPlanetPos(PlanetEnu.Uranus, position[0]);
 							break;
 						case 8:
-							this.SetPlanetPos(PlanetEnu.Neptune, lysDescription[0]);
+							this.SetPlanetPos(PlanetEnu.Neptune, position[0]);
 							break;
 						case 9:
-							this.SetPlanetPos(PlanetEnu.Pluto, lysDescription[0]);
+							this.SetPlanetPos(PlanetEnu.Pluto, position[0]);
 							break;
-						case 10: // ~~~~~~~~~'Rahu
+						case 10: // Rahu
 							if (RahuKetuMode == RahuMeanTrue.MeanRahuKetu)
 							{
-								this.SetPlanetPos(PlanetEnu.Rahu, lysDescription[0]);
+								this.SetPlanetPos(PlanetEnu.Rahu, position[0]);
 								// Ketu is always placed exactly opposite Rahu, wrapped into 0-360.
-								this.SetPlanetPos(PlanetEnu.Ketu, HoroFunctions.Functions.Expunger360(lysDescription[0] + 180));
+								this.SetPlanetPos(PlanetEnu.Ketu, HoroFunctions.Functions.Expunger360(position[0] + 180));
 							}
 							break;
 						case 11:
 							if (RahuKetuMode == RahuMeanTrue.TrueRahuKetu)
 							{
-								SetPlanetPos(PlanetEnu.Rahu, lysDescription[0]);
-								SetPlanetPos(PlanetEnu.Ketu, HoroFunctions.Functions.Expunger360(lysDescription[0] + 180));
+								SetPlanetPos(PlanetEnu.Rahu, position[0]);
+								SetPlanetPos(PlanetEnu.Ketu, HoroFunctions.Functions.Expunger360(position[0] + 180));
 							}
 							break;
 					}
@@ -569,7 +569,7 @@ namespace Calculator202x
 			private void CalcRetroPlanets()
 			{ //Calculates the if the planets are retro or not
 				double hours;
-				var lysDescription = new double[7];
+				var position = new double[7];
 				string serr = "";
 				char cal = 'g';
 				var pr = new PLRocks();
@@ -585,51 +585,51 @@ namespace Calculator202x
 
 				for (int i = 0; i <= 11; i++)
 				{
-					pr.swe_calc(jd1, i, 0, lysDescription, ref serr);
+					pr.swe_calc(jd1, i, 0, position, ref serr);
 					switch (i)
 					{
 						case 0:
-							this.SetPlanetPos((int)PlanetEnu.Sun + 13, lysDescription[0]);
+							this.SetPlanetPos((int)PlanetEnu.Sun + 13, position[0]);
 							break;
 						case 1:
-							this.SetPlanetPos((int)PlanetEnu.Moon + 13, lysDescription[0]);
+							this.SetPlanetPos((int)PlanetEnu.Moon + 13, position[0]);
 							break;
 						case 2:
-							this.SetPlanetPos(i+13, lysDescription[0]);
+							this.SetPlanetPos(i+13, position[0]);
 							break;
 						case 3:
-							this.SetPlanetPos(i+13, lysDescription[0]);
+							this.SetPlanetPos(i+13, position[0]);
 							break;
 						case 4:
-							this.SetPlanetPos(i+13, lysDescription[0]);
+							this.SetPlanetPos(i+13, position[0]);
 							break;
 						case 5:
-							this.SetPlanetPos(i+13, lysDescription[0]);
+							this.SetPlanetPos(i+13, position[0]);
 							break;
 						case 6:
-							this.SetPlanetPos(i+13, lysDescription[0]);
+							this.SetPlanetPos(i+13, position[0]);
 							break;
 						case 7:
-							this.SetPlanetPos((int)PlanetEnu.Uranus + 13, lysDescription[0]);
+							this.SetPlanetPos((int)PlanetEnu.Uranus + 13, position[0]);
 							break;
 						case 8:
-							this.SetPlanetPos((int)PlanetEnu.Neptune + 13, lysDescription[0]);
+							this.SetPlanetPos((int)PlanetEnu.Neptune + 13, position[0]);
 							break;
 						case 9:
-							this.SetPlanetPos((int)PlanetEnu.Pluto + 13, lysDescription[0]);
+							this.SetPlanetPos((int)PlanetEnu.Pluto + 13, position[0]);
 							break;
-						case 10: // ~~~~~~~~~'Rahu
+						case 10: // Rahu
 							if (RahuKetuMode == RahuMeanTrue.MeanRahuKetu)
 							{
-								this.SetPlanetPos((int)PlanetEnu.Rahu + 13, lysDescription[0]);
-								this.SetPlanetPos((int)PlanetEnu.Ketu + 13, HoroFunctions.Functions.Expunger360(lysDescription[0] + 180));
+								this.SetPlanetPos((int)PlanetEnu.Rahu + 13, position[0]);
+								this.SetPlanetPos((int)PlanetEnu.Ketu + 13, HoroFunctions.Functions.Expunger360(position[0] + 180));
 							}
 							break;
 						case 11:
 							if (RahuKetuMode == RahuMeanTrue.TrueRahuKetu)
 							{
-								SetPlanetPos((int)PlanetEnu.Rahu + 13, lysDescription[0]);
-								SetPlanetPos((int)PlanetEnu.Ketu + 13, HoroFunctions.Functions.Expunger360(lysDescription[0] + 180));
+								SetPlanetPos((int)PlanetEnu.Rahu + 13, position[0]);
+								SetPlanetPos((int)PlanetEnu.Ketu + 13, HoroFunctions.Functions.Expunger360(position[0] + 180));
 							}
 							break;
 					}
@@ -681,7 +681,7 @@ namespace Calculator202x
 				{
 					SidTime += 24;
 				}
-				double LysC0;
+				double otherStep;
 				// K2 is the point for sidereal time minus 6 h at latitude 0. K1 is the ascendant
 				// at the birth latitude, with south latitudes passed as negative.
 				K2 = CalcBhavSpecial(SidTime - 6, 0);
@@ -693,22 +693,22 @@ namespace Calculator202x
 				{
 					K1 = CalcBhavSpecial(SidTime, BirthDetails.LatDeg + BirthDetails.LatMT / 60.0);
 				}
-				// K3 is one third of the arc from K1 to K2 + 180, and LysC0 is the step for the
-				// other quadrant. Because 3*K3 + 3*LysC0 = 180, each quadrant pair spans half the
-				// circle. For example, K1 = 100 and K2 = 10 give K3 = 30 and LysC0 = 30.
+				// K3 is one third of the arc from K1 to K2 + 180, and otherStep is the step for
+				// the other quadrant. Because 3*K3 + 3*otherStep = 180, each quadrant pair spans
+				// half the circle. For example, K1 = 100 and K2 = 10 give 30 for both.
 				K3 = (180 + K2 - K1) / 3.0;
 				if (K2 > K1)
 				{
 					K3 -= 120;
 				}
-				LysC0 = 60.0 - K3;
+				otherStep = 60.0 - K3;
 				// Each call writes four midpoints from index U-1. The last one of a call lands on
 				// the same index as the first one of the next call (3, 6, 9), and the later value
 				// is kept.
 				CalcBhavGeneral(K1, K3, 1);
-				CalcBhavGeneral(K2 + 180, LysC0, 4);
+				CalcBhavGeneral(K2 + 180, otherStep, 4);
 				CalcBhavGeneral(K1 + 180, K3, 7);
-				CalcBhavGeneral(K2, LysC0, 10);
+				CalcBhavGeneral(K2, otherStep, 10);
 				// This handles the case where the twelfth and first midpoints straddle 0°. For
 				// example, 350 and 20 give (350 + 380) / 2 = 365, then 5.
 				if (BhavMid[11] > BhavMid[0])
@@ -753,36 +753,36 @@ namespace Calculator202x
 				//~~~~~~~~ Calculate KP Placidus houses
 				m_KPHouse[0] = BhavMid[0] + GetPlanetPos(PlanetEnu.Ayanamsh) - KPAyanVal;
 			}
-			public double GetBhavaMidDeg(int bhavaInde)
+			public double GetBhavaMidDeg(int bhavaIndex)
 			{
-				return this.BhavMid[bhavaInde];
+				return this.BhavMid[bhavaIndex];
 			}
-			public double GetBhavaBeginDeg(int bhavaInde)
+			public double GetBhavaBeginDeg(int bhavaIndex)
 			{
-				return this.BhavBegin[bhavaInde];
+				return this.BhavBegin[bhavaIndex];
 			}
 			/// <summary>
-			/// LysA0 is sidereal time in hours, converted to radians at 15° per hour. LysC0 is
+			/// sidTime is sidereal time in hours, converted to radians at 15° per hour. lat is
 			/// latitude in degrees. The result is sidereal, because the ayanamsa is removed here.
 			/// </summary>
-			private double CalcBhavSpecial(double LysA0, double LysC0)
+			private double CalcBhavSpecial(double sidTime, double lat)
 			{
-				double phy = Obliq * Z2;
-				double ascDeg = LysA0 * 15 + 90;
+				double obliquity = Obliq * RadiansPerDegree;
+				double ascDeg = sidTime * 15 + 90;
 				if (ascDeg >= 360)
 				{
 					ascDeg -= 360;
 				}
-				LysA0 = LysA0 * Z1 / 12;
-				LysC0 *= Z2;
+				sidTime = sidTime * RoundedPi / 12;
+				lat *= RadiansPerDegree;
 				// With both inputs at 0 the atan argument has a zero denominator, so 90 is
 				// returned directly.
-				if ((LysA0 == 0) & (LysC0 == 0))
+				if ((sidTime == 0) & (lat == 0))
 				{
 					return 90;
 				}
-				double factor = Math.Atan(-Math.Cos(LysA0) / ((Math.Sin(LysC0) * Math.Sin(phy) / Math.Cos(LysC0)) + Math.Sin(LysA0) * Math.Cos(phy)));
-				factor /= Z2;
+				double factor = Math.Atan(-Math.Cos(sidTime) / ((Math.Sin(lat) * Math.Sin(obliquity) / Math.Cos(lat)) + Math.Sin(sidTime) * Math.Cos(obliquity)));
+				factor /= RadiansPerDegree;
 				// Atan only covers ±90°. These steps move the result into the half of the circle
 				// near ascDeg, the sidereal time converted to degrees plus 90.
 				if (factor < 0)
@@ -804,12 +804,12 @@ namespace Calculator202x
 				}
 				return factor;
 			}
-			private void CalcBhavGeneral(double LysJ0, double LysK0, int U)
+			private void CalcBhavGeneral(double start, double step, int U)
 			{
-				// Tmp is wrapped only once, so LysJ0 + 3*LysK0 is expected to stay below 720.
+				// Tmp is wrapped only once, so start + 3*step is expected to stay below 720.
 				for (double i = 0; i <= 3; i += 1)
 				{
-					double Tmp = LysJ0 + LysK0 * i;
+					double Tmp = start + step * i;
 					double bhav;
 					if (Tmp >= 360)
 					{
@@ -838,17 +838,17 @@ namespace Calculator202x
 				if (TithiVal < 0)
 					TithiVal += 30;
 				TithiVal = (int)TithiVal + 1;
-				TT[0] = TithiVal;
+				Unrounded[0] = TithiVal;
 				// Each nakshatra is 13°20', so Moon * 3 / 40 counts them. The fractional value is
-				// kept in TT[1] and truncated to 0-based at the end.
+				// kept in Unrounded[1] and truncated to 0-based at the end.
 				NakshVal = (GetPlanetPos(PlanetEnu.Moon)) * 3 / 40.0;
-				TT[1] = NakshVal;
+				Unrounded[1] = NakshVal;
 				// Each yoga is 13°20' of the Sun and Moon sum, numbered from 1. One wrap of 27 is
 				// applied.
 				YogaVal = (int)((GetPlanetPos(PlanetEnu.Moon) + GetPlanetPos(PlanetEnu.Sun)) * 3 / 40.0) + 1;
 				if (YogaVal > 27)
 					YogaVal -= 27;
-				TT[2] =YogaVal;
+				Unrounded[2] =YogaVal;
 				// This is the Moon's offset inside its nakshatra, split into quarters of 3°20'
 				// numbered 1-4. An offset of exactly 0 matches no branch and stays 0.
 				CharanVal = HoroFunctions.Functions.ExpungeCustom(GetPlanetPos(PlanetEnu.Moon), 13.333333333333334);
@@ -860,12 +860,12 @@ namespace Calculator202x
 					CharanVal = 3;
 				else if (CharanVal > 10 && CharanVal <= 13.3333333)
 					CharanVal = 4;
-				NakshVal = (int)TT[1];
-				YogaVal = (int)TT[2];
+				NakshVal = (int)Unrounded[1];
+				YogaVal = (int)Unrounded[2];
 				// The sign is a 0-based index of 30° each. The unrounded quotient is kept in
-				// TT[3].
+				// Unrounded[3].
 				RasiVal = GetPlanetPos(PlanetEnu.Moon) / 30.0;
-				TT[3] = RasiVal;
+				Unrounded[3] = RasiVal;
 				RasiVal = (int)RasiVal;
 			}
 			public double GetKPHouse(int houseNum)
@@ -1018,7 +1018,7 @@ namespace Calculator202x
 			}
 
 		}
-		//---ENUMns used by calculator classes
+		// Enums used by calculator classes
 
 		public enum Gender
 		{
